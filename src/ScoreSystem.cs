@@ -34,6 +34,7 @@ public class ScoreSystem : MonoBehaviour
                 {
                     playerScores[i] = obj.name + "            " + objH.Kills;
                     objH.onLB = true;
+                    break;
                 }
             }
             i--;
