@@ -35,6 +35,8 @@ namespace UnityEngine
 
         static double now => frame * (double)Time.deltaTime;
 
+        static bool Due(double due) => now + 1e-6 >= due;
+
         public static void Reset()
         {
             objects.Clear();
@@ -89,7 +91,7 @@ namespace UnityEngine
             foreach (var routine in routines.ToArray())
             {
                 GameObject owner = routine.owner.gameObject;
-                if (owner.destroyed || !owner.activeInHierarchy || now + 1e-6 >= routine.due)
+                if (owner.destroyed || !owner.activeInHierarchy || Due(routine.due))
                 {
                     routines.Remove(routine);
                     if (!owner.destroyed && owner.activeInHierarchy)
@@ -100,7 +102,7 @@ namespace UnityEngine
             }
             foreach (var call in invokes.ToArray())
             {
-                if (now + 1e-6 >= call.due)
+                if (Due(call.due))
                 {
                     invokes.Remove(call);
                     if (!call.owner.gameObject.destroyed)
@@ -113,7 +115,7 @@ namespace UnityEngine
             Physics.Simulate();
             foreach (var item in doomed.ToArray())
             {
-                if (now + 1e-6 >= item.due)
+                if (Due(item.due))
                 {
                     doomed.Remove(item);
                     Kill(item.target);
@@ -190,15 +192,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            Resume(owner, routine);
-        }
-
         /// <summary>
         /// Runs a coroutine to its next yield; WaitForSeconds waits that long, anything else a frame.
         /// </summary>
-        static void Resume(MonoBehaviour owner, IEnumerator routine)
+        internal static void Resume(MonoBehaviour owner, IEnumerator routine)
         {
             try
             {

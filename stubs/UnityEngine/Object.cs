@@ -233,7 +233,7 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine)
         {
-            Engine.StartCoroutine(this, routine);
+            Engine.Resume(this, routine);
         }
 
         public void Invoke(string methodName, float time)
