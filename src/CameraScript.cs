@@ -148,10 +148,10 @@ public class CameraScript : MonoBehaviour
             }
             Compare();
         }
-        else
+        else if (btn[1].activeSelf)
         {
-            // In the lobby, the Jump button of pad i toggles slot i. Pads are numbered from 1, so
-            // the loop runs from 1 to the number of connected joysticks.
+            // In the lobby, while its join buttons show, the Jump button of pad i toggles slot i.
+            // Pads are numbered from 1, so the loop runs from 1 to the number of connected joysticks.
             for (int i = 1; i < Input.GetJoystickNames().Length + 1; i++)
             {
 
@@ -192,12 +192,14 @@ public class CameraScript : MonoBehaviour
 
     /// <summary>
     /// tru = true resumes play, tru = false pauses. Freezing all position axes on pause keeps
-    /// airborne players from falling while their scripts are off.
+    /// airborne players from falling while their scripts are off. After time-out a resume brings
+    /// back no bars, clock or bomb rain.
     /// </summary>
     public void pause(bool tru)
     {
+        bool live = tru && GetComponent<Ajastin>().time > 0;
         pauseUI.SetActive(!tru);
-        Pommisade.SetActive(!tru);
+        Pommisade.SetActive(live);
         for (int i = 0; i < Players.Length; i++)
         {
             if (ActivePlayers[i] == true)
@@ -206,9 +208,9 @@ public class CameraScript : MonoBehaviour
                 Players[i].GetComponent<PlayerCombat>().enabled = tru;
                 Players[i].GetComponentInChildren<NinjaHookv2>().enabled = tru;
                 Players[i].GetComponent<Melee>().enabled = tru;
-                Bars[i].SetActive(tru);
+                Bars[i].SetActive(live);
                 // Pausing stops the round clock along with the players.
-                GetComponent<Ajastin>().Timer = tru;
+                GetComponent<Ajastin>().Timer = live;
                 if (tru == true)
                 {
                     Players[i].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;

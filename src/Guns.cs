@@ -233,18 +233,16 @@ public class Guns : MonoBehaviour
                 }
                 break;
             case 2:
-                if (RifleCD < 0 && GetComponent<PlayerCombat>().Energy-1 > 0)
+                if (RifleCD < 0 && GetComponent<PlayerCombat>().Energy-20 > 0)
                 {
                     RifleCD = 0.1f;
-                    // The rifle and pistol check a lower threshold than the 20 energy they
-                    // actually subtract, so Energy can drop below zero.
                     GetComponent<PlayerCombat>().Energy -= 20f;
                     Rifle();
                     StartCoroutine(Katana());
                 }
                 break;
             case 3:
-                if (PistolCD < 0 && GetComponent<PlayerCombat>().Energy-10 >0)
+                if (PistolCD < 0 && GetComponent<PlayerCombat>().Energy-20 >0)
                 {
                     PistolCD = 0.3f;
                     GetComponent<PlayerCombat>().Energy -= 20f;

@@ -91,7 +91,8 @@ public class PlayerCombat : MonoBehaviour
         healthBar.value = Health;
         print(Health);
         print(healthBar.value);
-        if (Health <= 0)
+        // Only the hit that takes Health to zero credits a kill; later hits before the respawn do not.
+        if (Health <= 0 && Health + 20 * damageMulti > 0)
         {
             GiveKill(playerNum);
 

@@ -95,7 +95,10 @@ public class GameTests
         Assert.True(Player(2).activeSelf);
         Assert.False(Player(3).activeSelf);
         Assert.False(Player(1).GetComponent<PlayerMovement>().enabled);
-        Engine.Run(0.5f);
+        Press("Jump P1");
+        Engine.Run(0.3f);
+        Press("Jump P3");
+        Assert.Equal(new[] { true, true, false, false }, Cam.ActivePlayers);
         Assert.Equal(-9f, camera.transform.position.x);
         Engine.Run(1f);
         Assert.Equal(-3f, camera.transform.position.x);
@@ -137,12 +140,14 @@ public class GameTests
         Vector3 at = Player(1).transform.position;
         Assert.True(Cam.pauseUI.activeSelf);
         Assert.False(Cam.Bars[0].activeSelf);
+        Assert.False(Cam.Pommisade.activeSelf);
         Press("Horizontal P1", 1f, 1f);
         Assert.Equal(stopped, clock.text);
         Assert.Equal(at.x, Player(1).transform.position.x);
         Press("pause");
         Assert.False(Cam.pauseUI.activeSelf);
         Assert.True(Cam.Bars[0].activeSelf);
+        Assert.True(Cam.Pommisade.activeSelf);
         Engine.Run(0.5f);
         Assert.NotEqual(stopped, clock.text);
     }
@@ -163,6 +168,12 @@ public class GameTests
         Engine.Run(1f);
         Assert.False(timer.GameOver.enabled);
         Assert.True(timer.Leaderboard.activeSelf);
+        Press("pause");
+        Engine.Run(0.3f);
+        Press("pause");
+        Assert.False(timer.Timer);
+        Assert.False(Cam.Bars[0].activeSelf);
+        Assert.False(Cam.Pommisade.activeSelf);
     }
 
     [Fact]
@@ -367,7 +378,7 @@ public class GameTests
     {
         Play();
         Guns guns = Player(1).GetComponent<Guns>();
-        foreach (var (weapon, threshold, cost) in new[] { (0, 20f, 20f), (1, 30f, 30f), (2, 1f, 20f), (3, 10f, 20f) })
+        foreach (var (weapon, threshold, cost) in new[] { (0, 20f, 20f), (1, 30f, 30f), (2, 20f, 20f), (3, 20f, 20f) })
         {
             guns.ActiveWpn = weapon;
             Combat(1).Energy = threshold;
