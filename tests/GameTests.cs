@@ -378,15 +378,15 @@ public class GameTests
     {
         Play();
         Guns guns = Player(1).GetComponent<Guns>();
-        foreach (var (weapon, threshold, cost) in new[] { (0, 20f, 20f), (1, 30f, 30f), (2, 20f, 20f), (3, 20f, 20f) })
+        foreach (var (weapon, cost) in new[] { (0, 20f), (1, 30f), (2, 20f), (3, 20f) })
         {
             guns.ActiveWpn = weapon;
-            Combat(1).Energy = threshold;
+            Combat(1).Energy = cost;
             Press("Shoot P1", 1f, 0.02f);
-            Assert.Equal(threshold + 0.2f, Combat(1).Energy, 2);
-            Combat(1).Energy = threshold + 1f;
+            Assert.Equal(cost + 0.2f, Combat(1).Energy, 2);
+            Combat(1).Energy = cost + 1f;
             Press("Shoot P1", 1f, 0.02f);
-            Assert.Equal(threshold + 1.2f - cost, Combat(1).Energy, 2);
+            Assert.Equal(1.2f, Combat(1).Energy, 2);
             Engine.Run(2f);
         }
     }
