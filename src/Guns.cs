@@ -287,10 +287,6 @@ public class Guns : MonoBehaviour
         {
             ret = -ret;
         }
-        else
-        {
-            ret = ret;
-        }
 
         return ret;
     }
