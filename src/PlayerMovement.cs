@@ -68,7 +68,7 @@ public class PlayerMovement : MonoBehaviour
         {
             // Atan2 of the negated stick axes gives the angle in radians, converted to degrees as
             // a z rotation of the aim point.
-            aimPoint.transform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(Input.GetAxis("X 2nd P" + PlayerNum) * -1f, Input.GetAxis("Y 2nd P" + PlayerNum) * -1f) * 180 / 3.141593f);
+            aimPoint.transform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(Input.GetAxis("X 2nd P" + PlayerNum) * -1f, Input.GetAxis("Y 2nd P" + PlayerNum) * -1f) * 180 / Mathf.PI);
         }
 
         //Shooting

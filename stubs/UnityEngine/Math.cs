@@ -107,6 +107,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Infinity = float.PositiveInfinity;
+        public const float PI = (float)Math.PI;
 
         public static float Floor(float f)
         {
