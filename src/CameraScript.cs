@@ -191,27 +191,27 @@ public class CameraScript : MonoBehaviour
     }
 
     /// <summary>
-    /// tru = true resumes play, tru = false pauses. Freezing all position axes on pause keeps
-    /// airborne players from falling while their scripts are off. After time-out a resume brings
-    /// back no bars, clock or bomb rain.
+    /// resume = true resumes play, false pauses. Freezing all position axes on pause keeps airborne
+    /// players from falling while their scripts are off. After time-out a resume brings back no
+    /// bars, clock or bomb rain.
     /// </summary>
-    public void pause(bool tru)
+    public void pause(bool resume)
     {
-        bool live = tru && GetComponent<Ajastin>().time > 0;
-        pauseUI.SetActive(!tru);
+        bool live = resume && GetComponent<Ajastin>().time > 0;
+        pauseUI.SetActive(!resume);
         Pommisade.SetActive(live);
         for (int i = 0; i < Players.Length; i++)
         {
             if (ActivePlayers[i] == true)
             {
-                Players[i].GetComponent<PlayerMovement>().enabled = tru;
-                Players[i].GetComponent<PlayerCombat>().enabled = tru;
-                Players[i].GetComponentInChildren<NinjaHookv2>().enabled = tru;
-                Players[i].GetComponent<Melee>().enabled = tru;
+                Players[i].GetComponent<PlayerMovement>().enabled = resume;
+                Players[i].GetComponent<PlayerCombat>().enabled = resume;
+                Players[i].GetComponentInChildren<NinjaHookv2>().enabled = resume;
+                Players[i].GetComponent<Melee>().enabled = resume;
                 Bars[i].SetActive(live);
                 // Pausing stops the round clock along with the players.
                 GetComponent<Ajastin>().Timer = live;
-                if (tru == true)
+                if (resume == true)
                 {
                     Players[i].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
                 }
